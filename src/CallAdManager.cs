@@ -15,8 +15,7 @@ public class CallAdManager : MonoBehaviour
 	}
 
 	public void call_Vast2D(){
-		// Each call_ method here passes the vast3d index.
-		VS.callAd((int)AdType.vast3d);
+		VS.callAd((int)AdType.vast2d);
 	}
 	
 	public void call_Vast3D(){
@@ -24,7 +23,7 @@ public class CallAdManager : MonoBehaviour
 	}
 
 	public void call_Overlay(){
-		VS.callAd((int)AdType.vast3d);
+		VS.callAd((int)AdType.overlay);
 	}
 	
 	public void call_ShowCachedAd(){

@@ -440,7 +440,7 @@ public class GBNHZshow : MonoBehaviour
 		{
 			foreach(GameObject button in rewardButtons)
 			{
-				GBNHZbtnReward rb = button.GetComponentInChildren<GBNHZbtnReward>();
+				GBNHZbtnReward rb = button.GetComponentInChildren<GBNHZbtnReward>(true);
                 if(rb != null)
                 {
                     // A reward rate of 0 for this type hides the button even while ads are

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Google.ProtocolBuffers.Collections;
 
 public class GBNHZshowReward : MonoBehaviour
 {

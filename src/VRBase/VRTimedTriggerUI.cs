@@ -101,7 +101,7 @@ namespace VRBase {
                     if(triggerEventOneShot != null) {
                         triggerEventOneShot.Invoke();
                     }
-                    if(oneShotTriggerType != VRTriggerTypeOneShot.NONE) {
+                    if(oneShotTriggerType != VRTriggerTypeOneShot.None) {
                         VRTriggerManager.TriggerEvent(oneShotTriggerType);
                     }
                     invoked = true;
@@ -114,7 +114,7 @@ namespace VRBase {
                     if(triggerEventReapeting != null) {
                         triggerEventReapeting.Invoke();
                     }
-                    if(timedTriggerType != VRTriggerTypeTimed.NONE) {
+                    if(timedTriggerType != VRTriggerTypeTimed.None) {
                         VRTriggerManager.TriggerEvent(timedTriggerType);
                     }
                 }

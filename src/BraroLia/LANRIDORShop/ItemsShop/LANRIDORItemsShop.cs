@@ -72,6 +72,7 @@ namespace BraroLia.LANRIDORShop.ItemsShop
 
     public void Show()
     {
+      PlayerPrefs.SetInt("itemsShopPageIndex", pageIndex);
       buttonPrev.SetActive(pageIndex > 0);
       buttonNext.SetActive(pageIndex < pagesTotal - 2);
 
