@@ -223,7 +223,7 @@ public static class Scenes
         var controller = level.AddComponent<GameController>();
         var player = Make(level.transform, "Player", typeof(Rigidbody), typeof(Collider), typeof(GameGUI));
         var gui = player.GetComponent<GameGUI>();
-        var hud = Make(player.transform, "HUD", new Vector3(0, 2, 2)).transform;
+        var hud = Make(level.transform, "HUD", new Vector3(0, 2, 2)).transform;
         var speedIcon = Make(hud, "SpeedIcon", typeof(Image));
         Make(speedIcon.transform, "SpeedIconFill", typeof(Image));
         var pausePanel = Panel(hud, "PausePanel", false);

@@ -88,8 +88,9 @@ namespace UnityEngine
 
         static float Degrees(float radians)
         {
-            float d = radians * Mathf.Rad2Deg % 360f;
-            return d < 0 ? d + 360f : d;
+            float d = radians * Mathf.Rad2Deg;
+            d -= 360f * MathF.Floor(d / 360f);
+            return d >= 360f ? 0 : d;
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
