@@ -18,11 +18,10 @@ using VRStandardAssets.Utils;
 public class Menu
 {
     public GlobalManager manager;
-    public GameObject loadingPanel, shopPanel, noMoneyWindow, playButton, shopButton, level;
+    public GameObject loadingPanel, shopPanel, noMoneyWindow, playButton;
     public LANRIDORItemsShop shop;
     public GBNHZbtnReward rewardButton, noMoneyReward;
     public Camera camera;
-    public Transform rig;
     public RectTransform crosshair, blueCrosshair;
     public Text fps, money;
     public ErrorMessageHandler error;
@@ -125,7 +124,7 @@ public static class Scenes
         var playTrigger = play.GetComponent<VRTimedTrigger>();
         Set(playTrigger, "progressBar", Make(play.transform, "Progress", typeof(Image)).GetComponent<Image>());
         playTrigger.AddOneShotListener(play.GetComponent<Button>().onClick.Invoke);
-        var shopButton = Button(mainMenuPanel.transform, "ShopButton", manager.OnShop).gameObject;
+        Button(mainMenuPanel.transform, "ShopButton", manager.OnShop);
         Button(mainMenuPanel.transform, "TestAds", manager.TestAds);
         var reward = Make(mainMenuPanel.transform, "Reward", typeof(GBNHZbtnReward)).GetComponent<GBNHZbtnReward>();
         var noMoneyReward = Make(noMoneyWindow.transform, "NoMoneyReward", typeof(GBNHZbtnReward)).GetComponent<GBNHZbtnReward>();
@@ -171,8 +170,8 @@ public static class Scenes
         Menu = new Menu
         {
             manager = manager, loadingPanel = loadingPanel, shopPanel = shopPanel, noMoneyWindow = noMoneyWindow,
-            playButton = play, shopButton = shopButton, level = level, shop = shop, rewardButton = reward,
-            noMoneyReward = noMoneyReward, camera = head.GetComponent<Camera>(), rig = rig,
+            playButton = play, shop = shop, rewardButton = reward,
+            noMoneyReward = noMoneyReward, camera = head.GetComponent<Camera>(),
             crosshair = crosshair, blueCrosshair = blueCrosshair, fps = fps, money = money, error = error
         };
     }
@@ -180,13 +179,12 @@ public static class Scenes
     /// <summary>
     /// A prefab out of the scene: an object with a box collider and a tag, as GameController reads them.
     /// </summary>
-    static GameObject Prop(string tag, Vector3 size, bool trigger)
+    static GameObject Prop(string tag, Vector3 size)
     {
         var prop = PlayerLoop.Prefab(tag);
         prop.tag = tag;
         var collider = prop.AddComponent<Collider>();
         collider.size = size;
-        collider.isTrigger = trigger;
         return prop;
     }
 
@@ -206,13 +204,13 @@ public static class Scenes
         var wide = new Vector3(1.4f, 1, 0.4f);
         Set(townPart, "obstaclesPrefabs", new List<GameObject>
         {
-            Prop("obstacle", wide, false), Prop("wall", new Vector3(1.4f, 3, 0.4f), false), Prop("heavyObstacle", wide, false),
-            Prop("hole", new Vector3(1.4f, 0.1f, 1), false), Prop("midObstacle", wide, true), Prop("jumper", wide, true), Prop("door", wide, true)
+            Prop("obstacle", wide), Prop("wall", new Vector3(1.4f, 3, 0.4f)), Prop("heavyObstacle", wide),
+            Prop("hole", new Vector3(1.4f, 0.1f, 1)), Prop("midObstacle", wide), Prop("jumper", wide), Prop("door", wide)
         });
         var small = new Vector3(0.5f, 0.5f, 0.5f);
         Set(townPart, "bonusPrefabs", new List<GameObject>
         {
-            Prop("bonus1", small, true), Prop("bonus2", small, true), Prop("bonus3", small, true), Prop("checkpoint", new Vector3(4, 3, 0.2f), true)
+            Prop("bonus1", small), Prop("bonus2", small), Prop("bonus3", small), Prop("checkpoint", new Vector3(4, 3, 0.2f))
         });
         return part;
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using Utils;
 using VRBase;
 using Xunit;
@@ -38,14 +39,15 @@ public class VRTests : GameTest
     }
 
     [Fact]
-    public void RepeatingEventFiresWhileGazed()
+    public void GazedTriggerFiresOneShotOnceAndRepeatsWhileGazed()
     {
         var go = new GameObject("Trigger");
         go.SetActive(false);
         var trigger = go.AddComponent<VRTimedTrigger>();
         typeof(VRTimedTrigger).GetField("repeatingTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(trigger, 0.5f);
-        int repeats = 0;
+        int repeats = 0, oneShots = 0;
         Get<UnityEvent>(trigger, "triggerEventReapeting").AddListener(() => repeats++);
+        trigger.AddOneShotListener(() => oneShots++);
         go.SetActive(true);
         Run(0.1f);
         Gaze(go);
@@ -53,6 +55,7 @@ public class VRTests : GameTest
         Assert.Equal(1, repeats);
         Run(1);
         Assert.Equal(3, repeats);
+        Assert.Equal(1, oneShots);
         Gaze(go, false);
         Run(1);
         Assert.Equal(3, repeats);
@@ -128,14 +131,12 @@ public class VRTests : GameTest
     {
         Run(0.1f);
         var center = new Vector2(Menu.camera.pixelWidth / 2f, Menu.camera.pixelHeight / 2f);
-        var play = Menu.playButton.GetComponent<UnityEngine.EventSystems.EventTrigger>();
-        Assert.Same(play, ColliderFinder.FindCollidedControl<UnityEngine.EventSystems.EventTrigger>(center));
-        var near = new GameObject("Near", typeof(Collider), typeof(UnityEngine.EventSystems.EventTrigger)) { tag = "near" };
-        near.transform.position = new Vector3(0, 0, 2);
-        var hit = ColliderFinder.FindCollidedControl<UnityEngine.EventSystems.EventTrigger>(center);
-        Assert.Same(near, hit.gameObject);
-        Assert.Null(ColliderFinder.FindCollidedControl<UnityEngine.EventSystems.EventTrigger>(new Vector2(0, 0)));
-        Assert.Same(near, ColliderFinder.FindCollidedObjectByTag(center, "near"));
+        var play = Menu.playButton.GetComponent<EventTrigger>();
+        var far = new GameObject("Far", typeof(Collider), typeof(EventTrigger)) { tag = "far" };
+        far.transform.position = new Vector3(0, 0, 5);
+        Assert.Same(play, ColliderFinder.FindCollidedControl<EventTrigger>(center));
+        Assert.Null(ColliderFinder.FindCollidedControl<EventTrigger>(new Vector2(0, 0)));
+        Assert.Same(far, ColliderFinder.FindCollidedObjectByTag(center, "far"));
         Assert.Null(ColliderFinder.FindCollidedObjectByTag(center, "none"));
     }
 

@@ -125,7 +125,7 @@ namespace UnityEngine
             {
                 var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
                 if (File.Exists(file))
-                    return new TextAsset(File.ReadAllText(file)) { name = path } as T;
+                    return new TextAsset(File.ReadAllText(file)) as T;
             }
             return null;
         }

@@ -49,13 +49,11 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
 
@@ -114,7 +112,7 @@ namespace UnityEngine
                 {
                     float distance = collider.Raycast(ray);
                     if (distance >= 0 && distance <= maxDistance)
-                        hits.Add(new RaycastHit { collider = collider, distance = distance, point = ray.origin + ray.direction * distance });
+                        hits.Add(new RaycastHit { collider = collider, distance = distance });
                 }
             return hits.ToArray();
         }
