@@ -129,7 +129,6 @@ public static class Scenes
         var reward = Make(mainMenuPanel.transform, "Reward", typeof(GBNHZbtnReward)).GetComponent<GBNHZbtnReward>();
         var noMoneyReward = Make(noMoneyWindow.transform, "NoMoneyReward", typeof(GBNHZbtnReward)).GetComponent<GBNHZbtnReward>();
         noMoneyReward.rewardType = 1;
-        Make(null, "RewardScreen", typeof(GBNHZshowReward)).GetComponent<GBNHZshowReward>().btn = reward.gameObject;
 
         var ads = new GameObject("Ads").AddComponent<GBNHZshow>();
         Set(Set(Set(ads, "youtubeButtons", new[] { youtube }), "rewardButtons", new[] { reward.gameObject, noMoneyReward.gameObject }), "privacyPolicyButton", privacy);

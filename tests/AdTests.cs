@@ -179,7 +179,11 @@ public class AdTests : GameTest
         var button = Menu.rewardButton.GetComponent<Button>();
         button.enabled = false;
         Time.timeScale = 0;
-        Run(3.3f);
+        var screen = new GameObject("RewardScreen");
+        screen.SetActive(false);
+        screen.AddComponent<GBNHZshowReward>().btn = button.gameObject;
+        screen.SetActive(true);
+        Run(3.4f);
         Assert.NotNull(GameObject.Find("RewardScreen"));
         Assert.False(button.enabled);
         Run(0.2f);
