@@ -99,8 +99,9 @@ public static class Scenes
         head.AddComponent<VirtualSkyLayerMask>().m_MainCamera = head.GetComponent<Camera>();
         var fps = Label(head.transform, "Fps", typeof(VRFPSCounter));
 
-        // Kept across scene loads: analytics start and the ad settings.
+        // Kept across scene loads by StayAlive, with the ad settings.
         Make(null, "Services", typeof(StayAlive), typeof(GBNHZinit));
+
         Make(null, "Airpush", typeof(AirpushSDKManager), typeof(CallAdManager));
         Make(null, "CoolTool", typeof(CoolTool));
         var error = Make(null, "Error", typeof(ErrorMessageHandler)).GetComponent<ErrorMessageHandler>();
