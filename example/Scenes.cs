@@ -56,15 +56,21 @@ public static class Scenes
         return go;
     }
 
-    static T Set<T>(T target, string field, object value)
+    /// <summary>Sets a serialized field, as Unity's serializer does; the tests set settings with it too.</summary>
+    public static T Set<T>(T target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        Field(target, field).SetValue(target, value);
         return target;
     }
 
-    static UnityEvent Event(object target, string field)
+    public static T Get<T>(object target, string field)
     {
-        return (UnityEvent)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        return (T)Field(target, field).GetValue(target);
+    }
+
+    static FieldInfo Field(object target, string field)
+    {
+        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
     }
 
     static GameObject Panel(Transform parent, string name, bool active = true)
@@ -141,7 +147,7 @@ public static class Scenes
         shop.buttonPrev = Button(shopPanel.transform, "Prev", shop.PrevPage, typeof(VRTimedTriggerUI)).gameObject;
         shop.buttonNext = Button(shopPanel.transform, "Next", shop.NextPage, typeof(VRTimedTriggerUI)).gameObject;
         foreach (var pageButton in new[] { shop.buttonPrev, shop.buttonNext })
-            Event(pageButton.GetComponent<VRTimedTriggerUI>(), "triggerEventOneShot").AddListener(pageButton.GetComponent<Button>().onClick.Invoke);
+            Get<UnityEvent>(pageButton.GetComponent<VRTimedTriggerUI>(), "triggerEventOneShot").AddListener(pageButton.GetComponent<Button>().onClick.Invoke);
         shop.items = new LANRIDORItemSlot[shop.slotCountTotal];
         for (int i = 0; i < shop.items.Length; i++)
         {

@@ -84,7 +84,7 @@ public class AdTests : GameTest
     public void MissingSettingsLeaveAdsOff()
     {
         var settings = Object.FindObjectOfType<GBNHZinit>();
-        typeof(GBNHZinit).GetField("settingsFile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(settings, "missing");
+        Scenes.Set(settings, "settingsFile", "missing");
         Run(0.1f);
         Assert.False(Menu.loadingPanel.activeSelf);
         Assert.False(GBNHZinit.IsAdsEnabled());

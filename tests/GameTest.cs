@@ -44,11 +44,6 @@ public abstract class GameTest
             PlayerLoop.Step(Program.Frame);
     }
 
-    protected static T Get<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
     protected static string Text(string name)
     {
         return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using Utils;
 using VRParkour;
 using Xunit;
+using static Scenes;
 using Object = UnityEngine.Object;
 
 public class MenuTests : GameTest

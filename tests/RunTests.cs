@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using VRParkour;
 using Xunit;
+using static Scenes;
 using Object = UnityEngine.Object;
 
 public class RunTests : GameTest

@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using Utils;
 using VRBase;
 using Xunit;
+using static Scenes;
 using Object = UnityEngine.Object;
 
 public class VRTests : GameTest
@@ -44,7 +45,7 @@ public class VRTests : GameTest
         var go = new GameObject("Trigger");
         go.SetActive(false);
         var trigger = go.AddComponent<VRTimedTrigger>();
-        typeof(VRTimedTrigger).GetField("repeatingTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(trigger, 0.5f);
+        Scenes.Set(trigger, "repeatingTime", 0.5f);
         int repeats = 0, oneShots = 0;
         Get<UnityEvent>(trigger, "triggerEventReapeting").AddListener(() => repeats++);
         trigger.AddOneShotListener(() => oneShots++);
