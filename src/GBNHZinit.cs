@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The ad settings that the game loads when it starts ("cloud" in GlobalManager). The game's own
-/// settings server is not here: they are read from a data file in Resources when this starts.
+/// settings server is not here: they are read from a data file in Resources when this wakes.
 /// </summary>
 public class GBNHZinit : MonoBehaviour
 {
@@ -43,8 +43,12 @@ public class GBNHZinit : MonoBehaviour
     private static bool? loaded;
     private static Action<bool> onLoad = (a) => { };
 
-    private void Start()
+    private void Awake()
     {
+        // Read once, before GBNHZshow.Awake asks for them in the same scene; a later load's copy,
+        // which StayAlive destroys, leaves the loaded settings as they are.
+        if (loaded.HasValue)
+            return;
         settings = null;
         TextAsset file = Resources.Load<TextAsset>(settingsFile);
         if (file != null)

@@ -42,17 +42,19 @@ public class AdTests : GameTest
     }
 
     [Fact]
-    public void IntervalAdKeepsItsTimerAcrossLoads()
+    public void IntervalAdShowsFromTheFirstLoadAndKeepsItsTimerAcrossLoads()
     {
-        Run(0.1f);
-        SceneManager.LoadScene(0);
-        Run(60);
-        SceneManager.LoadScene(0);
-        Assert.InRange(PlayerPrefs.GetFloat("intervalTimer"), 59.5f, 60.5f);
-        Run(29);
+        Run(89);
         Assert.Equal(0, Count("Show ADS"));
         Run(2);
         Assert.Equal(1, Count("Show ADS"));
+        Run(60);
+        SceneManager.LoadScene(0);
+        Assert.InRange(PlayerPrefs.GetFloat("intervalTimer"), 60.5f, 61.5f);
+        Run(28);
+        Assert.Equal(1, Count("Show ADS"));
+        Run(2);
+        Assert.Equal(2, Count("Show ADS"));
     }
 
     [Fact]
@@ -85,6 +87,8 @@ public class AdTests : GameTest
     {
         var settings = Object.FindObjectOfType<GBNHZinit>();
         Scenes.Set(settings, "settingsFile", "missing");
+        ForgetAdSettings();
+        settings.SendMessage("Awake");
         Run(0.1f);
         Assert.False(Menu.loadingPanel.activeSelf);
         Assert.False(GBNHZinit.IsAdsEnabled());

@@ -30,11 +30,18 @@ public abstract class GameTest
         LANRIDOREventManager.instance = null;
         LANRIDORShopBalance.instance = null;
         typeof(GBNHZshow).GetField("lastAdTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+        ForgetAdSettings();
         Scenes.Register();
         SceneManager.LoadScene(0);
     }
 
     protected static Menu Menu => Scenes.Menu;
+
+    /// <summary>As at a new start: the next GBNHZinit to wake reads its settings file again.</summary>
+    protected static void ForgetAdSettings()
+    {
+        typeof(GBNHZinit).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
 
     protected string Log => log.ToString();
 
