@@ -70,9 +70,8 @@ public class DemoAdCall : MonoBehaviour
 
     void AdCompleted()
     {
-        // Restores the game layers; a new request follows only when the restore reports false.
         if (!m_LayerMask.MaskVirtualSkyLayer(false))
-            requestAd();
+            Debug.Log("CARDBOARD or GOOGLEVR not found, Hide all Game layers and show virtual sky layer unsuccessful");
              
         Debug.Log("Ad Playing completed");
     }

@@ -99,7 +99,7 @@ public class GBNHZshow : MonoBehaviour
         isShowing = false;
         if (!adsLayerMask.MaskVirtualSkyLayer(false))
         {
-            RequestAd();
+            Debug.Log("CARDBOARD or GOOGLEVR not found, Hide all Game layers and show virtual sky layer unsuccessful");
         }
 		else
 		{

@@ -46,10 +46,12 @@ public class MenuTests : GameTest
         shop.PrevPage();
         Assert.Equal(0, shop.pageIndex);
         for (int i = 0; i < 5; i++)
+        {
             shop.NextPage();
+            Assert.Equal(shop.pageIndex < 3, shop.buttonNext.activeSelf);
+        }
         Assert.Equal(3, shop.pageIndex);
-        Assert.False(shop.buttonNext.activeSelf);
-        Assert.Equal(new[] { false, false, false, true, true, true }, Visible(shop));
+        Assert.Equal(new[] { false, false, false, true, true, false }, Visible(shop));
         Assert.Equal(300f, Get<Transform>(shop, "cameras").localPosition.x);
         Menu.shopPanel.SetActive(false);
         Assert.Contains("Flurry event: Close Shop", Log);
@@ -103,10 +105,14 @@ public class MenuTests : GameTest
     {
         var shop = OpenShop();
         Assert.False(shop.items[0].buttonSelectItem.activeSelf);
+        Assert.True(shop.items[0].buttonSelectedItem.activeSelf);
+        Assert.False(shop.items[1].buttonSelectItem.activeSelf);
+        shop.items[1].BuyItem();
         shop.items[1].buttonSelectItem.GetComponent<Button>().onClick.Invoke();
         Assert.Equal("item_boots", PlayerPrefs.GetString("selectedItem"));
         Assert.Equal(1, PlayerPrefs.GetInt("currentVipe"));
-        Assert.True(shop.items[0].buttonSelectItem.activeSelf);
+        Assert.False(shop.items[0].buttonSelectedItem.activeSelf);
+        Assert.True(shop.items[1].buttonSelectedItem.activeSelf);
         Assert.False(shop.items[1].buttonSelectItem.activeSelf);
     }
 

@@ -52,6 +52,7 @@ public class RunTests : GameTest
         Assert.True(coin == null);
         Assert.InRange(door.transform.eulerAngles.y, 119.9f, 120.1f);
         Assert.False(Get<GameObject>(game, "dizzyEffect").activeSelf);
+        Run(0.5f);
         Assert.False(Field<GameObject>("iconSpeed").activeSelf);
     }
 

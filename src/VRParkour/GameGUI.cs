@@ -66,7 +66,7 @@ namespace VRParkour
             offset = gui.position - transform.position;
 
             speedIconBack = iconSpeed.GetComponent<Image>();
-            speedIcon = iconSpeed.GetComponentInChildren<Image>();
+            speedIcon = iconSpeed.transform.GetChild(0).GetComponent<Image>();
 
             // Hides the speed icon with a 0.1 s fade.
             speedIconBack.DOFade(0f, 0.1f);
@@ -90,10 +90,7 @@ namespace VRParkour
             });
             speedIcon.DOFade(1f, 0.5f).OnComplete(() =>
             {
-                speedIcon.DOFade(0f, 0.5f);
-                // The icon is turned off when the fade-in ends, so the fade-out on the same image
-                // may not be seen.
-                iconSpeed.SetActive(false);
+                speedIcon.DOFade(0f, 0.5f).OnComplete(() => iconSpeed.SetActive(false));
             });
 
         }

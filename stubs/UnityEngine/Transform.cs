@@ -52,6 +52,8 @@ namespace UnityEngine
             rotation = worldRotation;
             gameObject.Refresh(was);
         }
+
+        public Transform GetChild(int index) => children[index];
     }
 
     public class RectTransform : Transform

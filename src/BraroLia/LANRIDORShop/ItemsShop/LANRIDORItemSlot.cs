@@ -37,7 +37,8 @@ namespace BraroLia.LANRIDORShop.ItemsShop
       else
       {
         // The comparison is by item name, so items sharing a name also share the selection state.
-        buttonSelectItem.SetActive(PlayerPrefs.GetString("selectedItem") != item.name);
+        buttonSelectItem.SetActive(isBought && PlayerPrefs.GetString("selectedItem") != item.name);
+        buttonSelectedItem.SetActive(PlayerPrefs.GetString("selectedItem") == item.name);
       }
     }
 

@@ -74,19 +74,19 @@ namespace BraroLia.LANRIDORShop.ItemsShop
     {
       PlayerPrefs.SetInt("itemsShopPageIndex", pageIndex);
       buttonPrev.SetActive(pageIndex > 0);
-      buttonNext.SetActive(pageIndex < pagesTotal - 2);
+      buttonNext.SetActive(pageIndex < pagesTotal - 1);
 
-      // The camera moves 100 units per step of pageIndex. For example, pageIndex 2 puts it at x =
-      // 200.
-      cameras.localPosition = new Vector3(pageIndex * 100f, cameras.localPosition.y,
+      // The camera moves offset units per step of pageIndex. For example, pageIndex 2 puts it at x =
+      // 200 with the default offset of 100.
+      cameras.localPosition = new Vector3(pageIndex * offset, cameras.localPosition.y,
           cameras.localPosition.z);
 
       // pageIndex is the first visible slot. With pageIndex 2 and slotCountOnScene 3, slots 2 to 4
-      // are shown.
+      // are shown. Slots beyond the end of the balance list stay hidden.
       for (int i = 0; i < slotCountTotal; i++)
       {
         items[i].gameObject.SetActive(
-              i >= pageIndex && i < pageIndex + slotCountOnScene);
+              i >= pageIndex && i < pageIndex + slotCountOnScene && i < LANRIDORShopBalance.Instance.items.Count);
       }
 
       // Listeners refresh after every page change, including the first Show called from Start.
