@@ -16,9 +16,7 @@ namespace Utils
             // RaycastAll returns hits in no set order, so the overload below searches for the
             // nearest match.
             var hits = Physics.RaycastAll(r, Mathf.Infinity);
-            var findControl = FindCollidedControl<T>(hits, out aim);
-
-            return findControl;
+            return FindCollidedControl<T>(hits, out aim);
         }
         public static T FindCollidedControl<T>(RaycastHit[] hits, out RaycastHit focusHit) where T : Component
         {

@@ -21,12 +21,10 @@ namespace Utils {
 
         // Use this for initialization
         void Start () {
-		    string tmpstr = Application.identifier;
-            string[] buff = tmpstr.Split('.');
+            string[] identifierParts = Application.identifier.Split('.');
             // Needs at least three dot-separated parts in the identifier, otherwise indexing
-            // buff[2] throws.
-            tmpstr = buff[2] + " ";
-            LANRIDORFlurry.Instance.pSetEventStr("Init Flurry for " + tmpstr);
+            // identifierParts[2] throws.
+            LANRIDORFlurry.Instance.pSetEventStr("Init Flurry for " + identifierParts[2] + " ");
         }
     }
 }

@@ -76,8 +76,6 @@ namespace VRParkour
             // Needs a GvrControllerInput in the scene; Awake throws if there is none.
             gvrController = FindObjectOfType<GvrControllerInput>().transform;
 
-            Transform camera = Camera.main.transform;
-
             currentSpeed = initSpeed;
             currTime = initTime;
             // Builds the first strip in Awake so the parts exist before the first Update.

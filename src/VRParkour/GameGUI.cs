@@ -97,10 +97,8 @@ namespace VRParkour
 
         private void Update()
         {
-            var newRot = transform;
-            // Uses a temporary name, but this is this object's transform and sets its rotation
-            // from head yaw and roll, with pitch left out.
-            newRot.rotation = Quaternion.Euler(new Vector3(0f, head.rotation.eulerAngles.y, head.rotation.eulerAngles.z));
+            // Sets this object's rotation from head yaw and roll, with pitch left out.
+            transform.rotation = Quaternion.Euler(new Vector3(0f, head.rotation.eulerAngles.y, head.rotation.eulerAngles.z));
 
             var x = Quaternion.Inverse(gui.rotation) * head.transform.rotation;
             var angleX = x.eulerAngles.x;
