@@ -12,9 +12,9 @@ public class ErrorMessageHandler : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    public void SetErrorMessage(string ierrorMsg)
+    public void SetErrorMessage(string errorMsg)
     {
-        m_ErrorText.text = ierrorMsg;
+        m_ErrorText.text = errorMsg;
         gameObject.SetActive(true);
         // The coroutine runs on this object, so turning it off early also stops the timer.
         StartCoroutine(ShowErrorMessage());

@@ -162,14 +162,14 @@ public class GlobalManager : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         locView.SetActive(false);
 
-        GameObject gm = Instantiate(game);
+        GameObject level = Instantiate(game);
 
         yield return new WaitForSeconds(0.1f);
         loadingPanel.SetActive(false);
 
         // OnImpression mutes only the sources that exist in the level right after it spawns. This
         // stays null until the first level is created.
-        gameSources = gm.GetComponentsInChildren<AudioSource>();
+        gameSources = level.GetComponentsInChildren<AudioSource>();
     }
 
     /// <summary>

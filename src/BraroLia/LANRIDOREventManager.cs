@@ -32,16 +32,16 @@ namespace BraroLia
         /// </summary>
         public static void AddEventListener(string eventName, UnityAction listener)
         {
-            UnityEvent eventM = null;
-            if (Instance.eventDictionary.TryGetValue(eventName, out eventM))
+            UnityEvent thisEvent = null;
+            if (Instance.eventDictionary.TryGetValue(eventName, out thisEvent))
             {
-                eventM.AddListener(listener);
+                thisEvent.AddListener(listener);
             }
             else
             {
-                eventM = new UnityEvent();
-                eventM.AddListener(listener);
-                Instance.eventDictionary.Add(eventName, eventM);
+                thisEvent = new UnityEvent();
+                thisEvent.AddListener(listener);
+                Instance.eventDictionary.Add(eventName, thisEvent);
             }
         }
 
@@ -52,10 +52,10 @@ namespace BraroLia
         public static void RemoveEventListener(string eventName, UnityAction listener)
         {
 
-            UnityEvent eventM = null;
-            if (Instance.eventDictionary.TryGetValue(eventName, out eventM))
+            UnityEvent thisEvent = null;
+            if (Instance.eventDictionary.TryGetValue(eventName, out thisEvent))
             {
-                eventM.RemoveListener(listener);
+                thisEvent.RemoveListener(listener);
             }
         }
 
@@ -65,10 +65,10 @@ namespace BraroLia
         /// </summary>
         public static void TriggerEvent(string eventName)
         {
-            UnityEvent eventM = null;
-            if (Instance.eventDictionary.TryGetValue(eventName, out eventM))
+            UnityEvent thisEvent = null;
+            if (Instance.eventDictionary.TryGetValue(eventName, out thisEvent))
             {
-                eventM.Invoke();
+                thisEvent.Invoke();
             }
         }
     }

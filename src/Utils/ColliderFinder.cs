@@ -22,7 +22,7 @@ namespace Utils
         {
             // With no match the result is null and focusHit stays default.
             focusHit = new RaycastHit();
-            T FirstElement = null;
+            T nearestControl = null;
             // Shortest distance
             float focusDist = Mathf.Infinity;
 
@@ -34,13 +34,13 @@ namespace Utils
                 var component = aim.collider.transform.GetComponent<T>();
                 if (component != null && focusDist > aim.distance)
                 {
-                    FirstElement = component;
+                    nearestControl = component;
                     focusDist = aim.distance;
                     focusHit = aim;
                 }
             }
 
-            return FirstElement;
+            return nearestControl;
         }
 
         public static GameObject FindCollidedObjectByTag(Vector2 touchPos, string tag)

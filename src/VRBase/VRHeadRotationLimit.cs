@@ -18,16 +18,16 @@ namespace VRBase {
         void LateUpdate () 
         {
             // Capture the current angles 	
-            float LimitUp = transform.eulerAngles.x;
-            float LimitLeft = transform.eulerAngles.y;
+            float pitch = transform.eulerAngles.x;
+            float yaw = transform.eulerAngles.y;
 
             // Clamp the angles 
-            LimitUp = ClampAngle (LimitUp, -xConstraint, xConstraint);
+            pitch = ClampAngle (pitch, -xConstraint, xConstraint);
             // Only pitch and yaw are limited; roll passes through unchanged.
-            LimitLeft = ClampAngle (LimitLeft, -yConstraint, yConstraint);
+            yaw = ClampAngle (yaw, -yConstraint, yConstraint);
          
             // Set the angles 
-            transform.eulerAngles = new Vector3 (LimitUp, LimitLeft, transform.eulerAngles.z);
+            transform.eulerAngles = new Vector3 (pitch, yaw, transform.eulerAngles.z);
         }
 
         //======================================

@@ -100,10 +100,10 @@ namespace VRParkour
             // Sets this object's rotation from head yaw and roll, with pitch left out.
             transform.rotation = Quaternion.Euler(new Vector3(0f, head.rotation.eulerAngles.y, head.rotation.eulerAngles.z));
 
-            var x = Quaternion.Inverse(gui.rotation) * head.transform.rotation;
-            var angleX = x.eulerAngles.x;
-            var angleY = x.eulerAngles.y;
-            var angleZ = x.eulerAngles.z;
+            var headRelative = Quaternion.Inverse(gui.rotation) * head.transform.rotation;
+            var angleX = headRelative.eulerAngles.x;
+            var angleY = headRelative.eulerAngles.y;
+            var angleZ = headRelative.eulerAngles.z;
 
             gui.position = transform.position + offset;
             
@@ -165,10 +165,10 @@ namespace VRParkour
                 // Players below the player get score - 4*i, at least 1; those above get score + 25
                 // per place, e.g. score 40 at 2nd gives 1st 65.
                 int resultDelta = scores - (i * 4);
-                int result2 = i >= playerIndex ? resultDelta <= 0 ? 1 : resultDelta : scores + (playerIndex - i) * 25;
+                int otherScores = i >= playerIndex ? resultDelta <= 0 ? 1 : resultDelta : scores + (playerIndex - i) * 25;
                 // Removing each pick keeps names unique; 5 picks need at least 5 names.
                 int randomIndex = UnityEngine.Random.Range(0, tempList.Count);
-                string resultStr = i == playerIndex ? result : i.ToString() + ". " + tempList[randomIndex] + ": " + result2 + "\n\r";
+                string resultStr = i == playerIndex ? result : i.ToString() + ". " + tempList[randomIndex] + ": " + otherScores + "\n\r";
                 list += resultStr;
                 tempList.RemoveAt(randomIndex);
             }

@@ -47,15 +47,15 @@ namespace VRParkour
             for (int i = 0; i < obstaclesCount; i++)
             {
                 var point = obstaclesPoints[Random.Range(0, obstaclesPoints.Count)];
-                var prefab = Instantiate(obstaclesPrefabs[Random.Range(0, obstaclesPrefabs.Count)]);
-                prefab.transform.SetParent(transform);
-                prefab.transform.position = point.position;
+                var obstacle = Instantiate(obstaclesPrefabs[Random.Range(0, obstaclesPrefabs.Count)]);
+                obstacle.transform.SetParent(transform);
+                obstacle.transform.position = point.position;
                 // Each used point is removed, so no point gets two objects; that is why Generate
                 // must run only once per part.
                 obstaclesPoints.Remove(point);
                 // Only these colliders are switched by the shield, so obstacle prefabs need a
                 // Collider on their root.
-                obstacles.Add(prefab.GetComponent<Collider>());
+                obstacles.Add(obstacle.GetComponent<Collider>());
             }
             // From 1 up to Count-1 bonuses, so at least two bonus points are needed.
             int bonusesCount = Random.Range(minBonusesCount, bonusesPoints.Count);
@@ -63,9 +63,9 @@ namespace VRParkour
             for (int i = 0; i < bonusesCount; i++)
             {
                 var point = bonusesPoints[Random.Range(0, bonusesPoints.Count)];
-                var prefab = Instantiate(bonusPrefabs[Random.Range(0, bonusPrefabs.Count)]);
-                prefab.transform.SetParent(transform);
-                prefab.transform.position = point.position;
+                var bonus = Instantiate(bonusPrefabs[Random.Range(0, bonusPrefabs.Count)]);
+                bonus.transform.SetParent(transform);
+                bonus.transform.position = point.position;
                 bonusesPoints.Remove(point);
             }
         }
